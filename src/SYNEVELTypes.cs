@@ -266,6 +266,10 @@ namespace EvbeVel
 		}
 		#endregion
 	}
+
+	public class SYNEVELPropertyBag : Hashtable
+	{
+	}
 	#endregion
 
 	#region ClientInfo
@@ -988,6 +992,17 @@ namespace EvbeVel
 	#endregion
 
 	#region StreamerProperties
+	public class Streamer
+	{
+		public enum Properties
+		{
+			Id,
+			Source,
+			File,
+			Size
+		}
+	}
+
 	[Serializable()]
 	public class StreamerServer
 	{
@@ -1120,6 +1135,12 @@ namespace EvbeVel
 	#endregion
 
 	#region Connection Event
+	public enum ConnectionStatus
+	{
+		Disconnected,
+		Connected
+	}
+
 	public class ConnectionEventArgs : System.EventArgs
 	{
 		private ConnectionStatus connectionStatus;
@@ -1403,7 +1424,7 @@ namespace EvbeVel
 			}
 			try
 			{
-				if (result == true)
+				if ((result == true) && (FiringRunning == true))
 				{
 					if (item._del != null)
 					{
