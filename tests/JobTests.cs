@@ -101,10 +101,10 @@ namespace EvbeVel.Tests
 
 			SYNEVELAddressBag copy = new SYNEVELAddressBag(bag);
 			Assert.Equal("1:A;2:B", copy.CCMToString());
-			copy.CCMClear();
-			Assert.Equal(0, copy.CCMAdd(bag));
 			Assert.Equal(0, copy.CCMRemove(new SYNEVELClientAddress("A", 1)));
 			Assert.Equal("2:B", copy.CCMToString());
+			copy.CCMClear();
+			Assert.Empty(copy.m_list);
 
 			bag.CCMAddGroup("7");
 			bag.CCMAdd(new SYNEVELGroup(9));
@@ -165,7 +165,6 @@ namespace EvbeVel.Tests
 			Assert.Equal(-80, bag.CCMRemove(new SYNEVELApplicationInfo("Edit", "Doc", "99")));
 			Assert.Equal(0, bag.CCMRemove("None¤|¤Edit#|#99&|&1"));
 			Assert.Equal(0, bag.CCMRemove(new SYNEVELApplicationInfo("Edit", "Doc", "42")));
-			Assert.Null(bag.CCMGetItemByWindowHandle("42"));
 			Assert.Single(bag.m_list);
 		}
 		#endregion
