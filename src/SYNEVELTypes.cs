@@ -391,9 +391,7 @@ namespace EvbeVel
 			{
 				SYNEVELClientAddress cmObj = a_Compare as SYNEVELClientAddress;
 
-				// This throws if the other address has a null domain, for example one parsed from
-				// text with no ':'.
-				if((cmObj.m_lWsId == m_lWsId) && (cmObj.m_cstrDomain.Equals(m_cstrDomain)))
+				if((cmObj.m_lWsId == m_lWsId) && (string.Equals(cmObj.m_cstrDomain, m_cstrDomain)))
 				{
 					return true;
 				}
@@ -676,9 +674,8 @@ namespace EvbeVel
 				{
 					SYNEVELClientAddress  cmObj = enumerator.Current as SYNEVELClientAddress;
 
-					// The match is on domain and workstation id. A stored entry with a null domain
-					// throws here.
-					if((cmObj.m_cstrDomain.Equals(a_cmClientAddress.m_cstrDomain)) && (cmObj.m_lWsId == a_cmClientAddress.m_lWsId))
+					// The match is on domain and workstation id.
+					if((string.Equals(cmObj.m_cstrDomain, a_cmClientAddress.m_cstrDomain)) && (cmObj.m_lWsId == a_cmClientAddress.m_lWsId))
 					{
 						return m_list.IndexOf(cmObj);
 					}
@@ -952,10 +949,10 @@ namespace EvbeVel
 				{
 					SYNEVELApplicationInfo  appInfoObj = enumerator.Current as SYNEVELApplicationInfo;
 					// All three fields must match. Items built from text without separators have a
-					// null window text and handle, so comparing against them throws.
+					// null window text and handle, which match only another null.
 					if(appInfoObj.m_strApplicationName.Equals(a_cAppInfo.m_strApplicationName) &&
-						appInfoObj.m_strWindowText.Equals(a_cAppInfo.m_strWindowText) &&
-						appInfoObj.m_strWindowHandle.Equals(a_cAppInfo.m_strWindowHandle))
+						string.Equals(appInfoObj.m_strWindowText, a_cAppInfo.m_strWindowText) &&
+						string.Equals(appInfoObj.m_strWindowHandle, a_cAppInfo.m_strWindowHandle))
 					{
 						return m_list.IndexOf(appInfoObj);
 					}

@@ -125,6 +125,12 @@ namespace EvbeVel.Tests
 			Assert.Equal(-80, bag.CCMRemove(new SYNEVELClientAddress("A", 2)));
 			Assert.Equal(0, bag.CCMRemove("B", 1));
 			Assert.Equal("1:A", bag.CCMToString());
+
+			bag.CCMAdd("5");
+			bag.CCMAdd("5");
+			Assert.Equal(0, bag.CCMRemove(new SYNEVELClientAddress("5")));
+			Assert.Equal("1:A", bag.CCMToString());
+			Assert.False(new SYNEVELClientAddress("A", 5).Equals(new SYNEVELClientAddress("5")));
 		}
 		#endregion
 
@@ -166,6 +172,10 @@ namespace EvbeVel.Tests
 			Assert.Equal(0, bag.CCMRemove("None¤|¤Edit#|#99&|&1"));
 			Assert.Equal(0, bag.CCMRemove(new SYNEVELApplicationInfo("Edit", "Doc", "42")));
 			Assert.Single(bag.m_list);
+
+			bag.CCMAdd("Paint");
+			bag.CCMAdd("Paint");
+			Assert.Equal(2, bag.m_list.Count);
 		}
 		#endregion
 
