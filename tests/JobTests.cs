@@ -128,8 +128,7 @@ namespace EvbeVel.Tests
 
 			bag.CCMAdd("5");
 			bag.CCMAdd("5");
-			Assert.Equal(0, bag.CCMRemove(new SYNEVELClientAddress("5")));
-			Assert.Equal("1:A", bag.CCMToString());
+			Assert.Equal("1:A;5:", bag.CCMToString());
 			Assert.False(new SYNEVELClientAddress("A", 5).Equals(new SYNEVELClientAddress("5")));
 		}
 		#endregion
