@@ -333,13 +333,9 @@ namespace EvbeVel
 		{
 			if (a_lpcstrFrom != null)
 			{
-				string errorLine = (string) ";";
-				char[] cleanArray = errorLine.ToCharArray ();	
-				a_lpcstrFrom = a_lpcstrFrom.TrimEnd (cleanArray);								
-				errorLine = (string) ":";
-				char[] chars = errorLine.ToCharArray ();	
+				a_lpcstrFrom = a_lpcstrFrom.TrimEnd (';');
 
-				string[] parts = a_lpcstrFrom.Split (chars);
+				string[] parts = a_lpcstrFrom.Split (':');
 				if (parts.Length > 0)
 				{
 					// Split always returns at least one element, so parts[0] exists. An empty
@@ -528,7 +524,7 @@ namespace EvbeVel
 				int ilError;
 				for(int i = 0; i < ilCount; i++)
 				{
-					ilError =  CCMAdd(a_rrcSrcAddressBag.m_list[i] as SYNEVELClientAddress);
+					ilError =  CCMAdd(a_rrcSrcAddressBag.m_list[i]);
 					if (0 != ilError)
 					{
 						return ilError;
@@ -783,9 +779,8 @@ namespace EvbeVel
                     return;
                 }
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				string problem = e.Message;
 			}
 		}
 
@@ -1106,9 +1101,8 @@ namespace EvbeVel
 	{
 		public SYNEVELStreamSetupInfo()
 		{
-			string nada = "";
-			source = nada;
-			file = nada;
+			source = "";
+			file = "";
 			prefsList = new SortedList();
 		}
 		public string	source;
@@ -1369,8 +1363,7 @@ namespace EvbeVel
 					firingThread = new Thread(new ThreadStart(FiringThreadProc));
 
 					firingThread.Name = (queueName == null) ? "AsyncDelegateQueue" : queueName;
-					ThreadPriority temp = threadPriority;
-					firingThread.Priority = temp;
+					firingThread.Priority = threadPriority;
 					firingThread.Start();
 				}
 			}
@@ -1385,8 +1378,7 @@ namespace EvbeVel
 			Monitor.Enter(queueSync);
 			try 
 			{
-				bool inQueue = (callQueue.Count > 0);
-				return(inQueue);
+				return(callQueue.Count > 0);
 			}
 			finally
 			{
