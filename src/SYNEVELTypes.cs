@@ -145,29 +145,29 @@ namespace EvbeVel
 		/// The lookup matches on m_sGroupID only. The temporary group exists just to carry the id.
 		/// When nothing matches, it returns -80 and leaves the ref argument unchanged.
 		/// </summary>
-		public int CCMGetGroupData (string m_sGroupID, ref SYNEVELGroupData m_synevelGroupData)
+		public int CCMGetGroupData (string a_sGroupID, ref SYNEVELGroupData a_rrcGroupData)
 		{
-			SYNEVELGroup rrcGroup = new SYNEVELGroup (m_sGroupID);
+			SYNEVELGroup rrcGroup = new SYNEVELGroup (a_sGroupID);
 			int ilIndex = CCGetItemIndex (rrcGroup);
 
 			if (ilIndex != -1)
 			{
-				m_synevelGroupData = (m_list [ilIndex] as SYNEVELGroup).m_synevelGroupData;
+				a_rrcGroupData = (m_list [ilIndex] as SYNEVELGroup).m_synevelGroupData;
 				return 0;
 			}
 			return -80;			
 		}
 
-		public int CCMGetBrowserGroupData (string m_sGroupID, ref SYNEVELGroupData m_synevelGroupData)
+		public int CCMGetBrowserGroupData (string a_sBrowserGroup, ref SYNEVELGroupData a_rrcGroupData)
 		{
 			int ilIndex;
 			SYNEVELGroup rrcGroup = new SYNEVELGroup ();
-			rrcGroup.m_synevelGroupData.BrowserGroup  = m_sGroupID;
+			rrcGroup.m_synevelGroupData.BrowserGroup  = a_sBrowserGroup;
 			ilIndex = CCGetBrowserItemIndex (rrcGroup);
 
 			if (ilIndex != -1)
 			{
-				m_synevelGroupData = (m_list[ilIndex] as SYNEVELGroup).m_synevelGroupData;
+				a_rrcGroupData = (m_list[ilIndex] as SYNEVELGroup).m_synevelGroupData;
 				return 0;
 			}
 			return -80;			
@@ -487,9 +487,9 @@ namespace EvbeVel
 		}
 
 		#region Add Methods
-		public virtual int CCMAdd(SYNEVELGroup a_lGroupId)
+		public virtual int CCMAdd(SYNEVELGroup a_rrcGroup)
 		{
-			m_GroupList.Add(a_lGroupId);
+			m_GroupList.Add(a_rrcGroup);
 			return 0;
 		}
 
@@ -757,7 +757,7 @@ namespace EvbeVel
 				const string argumentSeperator = "¤|¤";
 				const string handleSeperator = "#|#";
 				const string pidSeperator = "&|&";
-				string windowText = null;
+				string afterWindowText = null;
 				
 				int seperatorStartPos = a_strSource.IndexOf(argumentSeperator);
 				int handleSeperatorStartPos = a_strSource.IndexOf(handleSeperator);
@@ -765,10 +765,10 @@ namespace EvbeVel
 
 				if (seperatorStartPos != -1 && handleSeperatorStartPos != -1)
 				{
-                    windowText = a_strSource.Substring(argumentSeperator.Length + seperatorStartPos);
-					int nameSeperatorStartPos = windowText.IndexOf(handleSeperator);
-					int removalLenght = windowText.Length - nameSeperatorStartPos;
-					m_strApplicationName = windowText.Remove(nameSeperatorStartPos, removalLenght);
+                    afterWindowText = a_strSource.Substring(argumentSeperator.Length + seperatorStartPos);
+					int nameSeperatorStartPos = afterWindowText.IndexOf(handleSeperator);
+					int removalLenght = afterWindowText.Length - nameSeperatorStartPos;
+					m_strApplicationName = afterWindowText.Remove(nameSeperatorStartPos, removalLenght);
 					// The handle is the text between "#|#" and "&|&". It relies on the pid
 					// separator coming after the handle separator. If the pid separator is
 					// missing, the negative length throws.
@@ -1081,8 +1081,8 @@ namespace EvbeVel
 		{
 			if (obj.GetType() == typeof(SYNEVELStreamServer))
 			{
-				SYNEVELStreamServer a = obj as SYNEVELStreamServer;
-				return this.name.CompareTo(a.name);
+				SYNEVELStreamServer server = obj as SYNEVELStreamServer;
+				return this.name.CompareTo(server.name);
 			}
 			else
 				throw new ArgumentException("object is not a SYNEVELStreamServer");
@@ -1118,10 +1118,10 @@ namespace EvbeVel
 		/// <summary>
 		/// Index-based access follows SortedList's key order, so index 0 is the smallest app name.
 		/// </summary>
-		public string get_AppName(int value) { return GetKey(value) as string; } 
+		public string get_AppName(int index) { return GetKey(index) as string; } 
 
 		[IndexerName("AppTitle")]
-		public string this[int value] { get { return GetByIndex(value) as string; } }
+		public string this[int index] { get { return GetByIndex(index) as string; } }
 	}
 	#endregion
 
