@@ -11,7 +11,7 @@ namespace EvbeVel.Tests
 {
 	public class JobTests
 	{
-		#region J1 Product codes
+		#region Product codes
 		[Fact]
 		public void ProductCodesAreFiveCharactersAndDistinct()
 		{
@@ -23,7 +23,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J2 Groups
+		#region Groups
 		[Fact]
 		public void GroupBagFindsReplacesAndFilters()
 		{
@@ -64,7 +64,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J3 Client addresses
+		#region Client addresses
 		[Fact]
 		public void ClientAddressParsesPrintsAndCompares()
 		{
@@ -86,7 +86,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J4 Address bags
+		#region Address bags
 		[Fact]
 		public void AddressBagAddsReplacesInPlaceAndPrints()
 		{
@@ -133,7 +133,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J5 Application info
+		#region Application info
 		[Fact]
 		public void ApplicationInfoParsesItsText()
 		{
@@ -178,7 +178,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J6 Application list
+		#region Application list
 		[Fact]
 		public void ApplicationListFollowsNameOrder()
 		{
@@ -192,7 +192,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J7 Streamer server tables
+		#region Streamer server tables
 		[Fact]
 		public void StreamerServerFindsTablesByProperty()
 		{
@@ -215,7 +215,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J8 Stream records
+		#region Stream records
 		[Fact]
 		public void StreamRecordsPrintAndServersSortByName()
 		{
@@ -241,7 +241,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J9 Connection events
+		#region Connection events
 		[Fact]
 		public void ConnectionHandlerReceivesSenderAndStatus()
 		{
@@ -258,7 +258,7 @@ namespace EvbeVel.Tests
 		}
 		#endregion
 
-		#region J10 Async delegate queue
+		#region Async delegate queue
 		[Fact]
 		public void QueueFiresInOrderOnTopFirstAndSurvivesAThrow()
 		{
